@@ -48,3 +48,43 @@ public enum TeamType
     America,
     Asia
 }
+
+/// <summary>
+/// Values 0 to 6 line up with AllTowers and AllProjectiles.
+/// </summary>
+public enum projectileType
+{
+    gun,
+    chiller,
+    radar,
+    rockey,
+    mine,
+    fridge,
+    artillery
+}
+
+/// <summary>
+/// The values are the numbers that EnemyScript and UnitScript switch on and the Animator layers:
+/// 1 explodes on death, 4 splits, 6 calls insects when hit.
+/// </summary>
+public enum enemyType
+{
+    usual,
+    armored,
+    veryfast,
+    bomb,
+    boss,
+    Rainer = 6
+}
+
+public enum Tag
+{
+    Enemy,
+    Unit
+}
+
+public enum results
+{
+    lose,
+    win
+}

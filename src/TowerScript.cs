@@ -469,7 +469,7 @@ public class TowerScript : MonoBehaviour
         //depending on tower
         switch (selfType) {
             //boost fire rate for a short time after shooting
-            case TowerType.Flamer:
+            case TowerType.Gunner:
                 StartCoroutine(BoostTowerRate(0.8f, 0.8f));
                 break;
 
@@ -571,7 +571,7 @@ public class TowerScript : MonoBehaviour
     /// <summary>
     /// Multiplies cooldown by power and later divides by the same power, so overlapping boosts
     /// restore the base value only when they unwind in order. With power 0.8 and cooldown 1.0 the
-    /// cooldown goes to 0.8 and then back to 1.0 after the duration. Each Flamer shot starts
+    /// cooldown goes to 0.8 and then back to 1.0 after the duration. Each Gunner shot starts
     /// another coroutine, so boosts stack: two live boosts give 1.0 * 0.8 * 0.8 = 0.64.
     /// </summary>
     public IEnumerator BoostTowerRate(float power, float duration) {

@@ -26,7 +26,6 @@ public class UnitScript : MonoBehaviour
 
     private void Start()
     {
-        GetWaypoints();
         GetComponent<SpriteRenderer>().sprite = selfUnit.Spr;
         if (selfUnit.flying == true)
         {

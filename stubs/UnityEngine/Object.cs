@@ -235,8 +235,9 @@ namespace UnityEngine
                 if (b && b.started && b.gameObject.activeInHierarchy)
                     Call(b, "Update");
             // Whatever this frame created starts now and gets its first Update in the next frame.
-            while (Running().Any(b => !b.started))
-                StartAll(Running().ToList());
+            while (StartAll(Running().ToList()))
+            {
+            }
             foreach (Timer timer in timers.ToList())
                 if (!timer.dead && timer.due <= Time.time)
                 {
@@ -260,14 +261,17 @@ namespace UnityEngine
 
         static IEnumerable<MonoBehaviour> Running() => components.OfType<MonoBehaviour>().Where(b => b.gameObject.activeInHierarchy);
 
-        static void StartAll(List<MonoBehaviour> behaviours)
+        // Returns whether it started any, since a Start may create more to start.
+        static bool StartAll(List<MonoBehaviour> behaviours)
         {
+            bool any = false;
             foreach (MonoBehaviour b in behaviours)
                 if (b && !b.started && b.gameObject.activeInHierarchy)
                 {
-                    b.started = true;
+                    b.started = any = true;
                     Call(b, "Start");
                 }
+            return any;
         }
 
         internal static void Step(Timer timer)

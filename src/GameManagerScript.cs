@@ -163,6 +163,7 @@ public class GameManagerScript : MonoBehaviour
         foreach (UnitScript unitScr in FindObjectsOfType<UnitScript>())
             Destroy(unitScr.gameObject);
         FindObjectOfType<EnemySpawnerScript>().StopAllCoroutines();
+        FindObjectOfType<EnemySpawnerScript>().CancelInvoke();
         Menu.SetActive(true);
         canSpawn = false;
         if (FindObjectOfType<UpgradeTowerScript>())

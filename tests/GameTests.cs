@@ -303,6 +303,17 @@ public class GameTests : IDisposable
     }
 
     [Fact]
+    public void ALevelLeftInItsLastWaveIsNotWonLater()
+    {
+        Run("click Play", "click Level1", "wait 28.5");
+        Assert.NotEmpty(Enemies("Cyber"));
+        Run("key Escape", "wait 101");
+        Assert.DoesNotContain("Congratulations", Show());
+        Run("click Play");
+        Assert.Contains("Passed levels: 0", Show());
+    }
+
+    [Fact]
     public void QuitEndsTheProgram()
     {
         Run("click Quit");

@@ -15,6 +15,7 @@ public class EnemyScript : MonoBehaviour
     public Enemy selfEnemy;
     public GameObject enemyPrefab;
     private int wayIndex;
+    private IEnumerator scanning;
 
     public Color noHPColor;
 
@@ -473,8 +474,8 @@ public class EnemyScript : MonoBehaviour
     
     public void StartBeVisible(float duration)
     {
-        StopCoroutine(GetScanning(duration));
-        StartCoroutine(GetScanning(duration));
+        if (scanning != null) StopCoroutine(scanning);
+        StartCoroutine(scanning = GetScanning(duration));
     }
     IEnumerator GetScanning(float duration)
     {
@@ -482,7 +483,7 @@ public class EnemyScript : MonoBehaviour
         selfEnemy.currTargeting = true;
         yield return new WaitForSeconds(duration);
         selfEnemy.currTargeting = selfEnemy.targeting;
-        this.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 100f / 255f);
+        this.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, selfEnemy.currTargeting ? 1f : 100f / 255f);
     }
     //----------------------------------------------------------
 
@@ -553,15 +554,14 @@ public class EnemyScript : MonoBehaviour
         if(FindObjectOfType<EnemySpawnerScript>().currGamemode == 0)
         {
             // Health and damage scale by currDifficult to the power of spawnCount in sandbox, or
-            // waveNumber in campaign. For example, 1.1 at wave 3 gives 1.331. The int cast on
-            // damage truncates this, leaving damage unchanged until the factor reaches 2.
+            // waveNumber in campaign. For example, 1.1 at wave 3 gives 1.331.
             enemy1.GetComponent<EnemyScript>().selfEnemy.health = enemy1.GetComponent<EnemyScript>().selfEnemy.maxHealth *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().spawnCount);
-            enemy1.GetComponent<EnemyScript>().selfEnemy.damage *= (int)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().spawnCount);
+            enemy1.GetComponent<EnemyScript>().selfEnemy.damage *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().spawnCount);
         }
         else
         {
             enemy1.GetComponent<EnemyScript>().selfEnemy.health = enemy1.GetComponent<EnemyScript>().selfEnemy.maxHealth *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().waveNumber);
-            enemy1.GetComponent<EnemyScript>().selfEnemy.damage *= (int)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().waveNumber);
+            enemy1.GetComponent<EnemyScript>().selfEnemy.damage *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().waveNumber);
         }
         enemy1.GetComponent<EnemyScript>().selfEnemy.bounty = 0;
         // The Animator layer index equals the enemy type.

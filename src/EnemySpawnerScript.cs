@@ -79,8 +79,8 @@ public class EnemySpawnerScript : MonoBehaviour
             // gets index 0.
             enemy.GetComponent<EnemyScript>().selfEnemy = gcs.AllEnemies[UnityEngine.Random.Range(0, Math.Min(gcs.AllEnemies.Count - 1, enemyCount))];
             enemy.GetComponent<Animator>().SetLayerWeight(enemy.GetComponent<EnemyScript>().selfEnemy.type, 1f);
-            enemy.GetComponent<EnemyScript>().selfEnemy.health = enemy.GetComponent<EnemyScript>().selfEnemy.maxHealth *= (int)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, enemyCount);
-            enemy.GetComponent<EnemyScript>().selfEnemy.damage *= (int)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, enemyCount);
+            enemy.GetComponent<EnemyScript>().selfEnemy.health = enemy.GetComponent<EnemyScript>().selfEnemy.maxHealth *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, enemyCount);
+            enemy.GetComponent<EnemyScript>().selfEnemy.damage *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, enemyCount);
             Transform temp = LMS.wayPoints[0].transform;
             // Spawns one full sprite width left of the first waypoint.
             Vector3 targetPosiotion = new Vector3(temp.position.x - temp.GetComponent<SpriteRenderer>().bounds.size.x, temp.position.y - temp.GetComponent<SpriteRenderer>().bounds.size.y / 2);
@@ -142,8 +142,10 @@ public class EnemySpawnerScript : MonoBehaviour
                 }
                 else
                 {
-                    // Checks at once and then every 100 s. The level ends only when no EnemyScript
-                    // remains.
+                    // Update calls this every frame after the last wave, so the check is cancelled and
+                    // added again: one invoke checks at once, each frame. The level ends only when no
+                    // EnemyScript remains.
+                    CancelInvoke("TryEndLevel");
                     InvokeRepeating("TryEndLevel", 0f, 100f);
                 }
             }

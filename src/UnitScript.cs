@@ -582,15 +582,15 @@ public class UnitScript : MonoBehaviour
     }
     IEnumerator GetSlow(float duration, float slowValue) //создание корутины. Для того чтобы корутина работала, она должна быть типа IEnumerator.
     {
-        // The slow multiplies speed and cooldown by the same factor and divides it back
+        // The slow multiplies speed and divides cooldown by the same factor and undoes both
         // afterwards. Overlapping slows stack multiplicatively and undo cleanly only if each one
         // completes. A slowValue of 0 would make the undo divide by zero.
         selfUnit.currSpeed *= slowValue; //исходная скорость*slowValue
-        // A factor below 1 also shortens the attack cooldown, so a slowed unit attacks more often.
-        selfUnit.damageRate *= slowValue; //изменяется перезарядка атаки
+        // A factor below 1 also lengthens the attack cooldown, so a slowed unit attacks less often.
+        selfUnit.damageRate /= slowValue; //изменяется перезарядка атаки
         yield return new WaitForSeconds(duration); //возвращение в начальное положение через duration секунд
         selfUnit.currSpeed /= slowValue;
-        selfUnit.damageRate /= slowValue;
+        selfUnit.damageRate *= slowValue;
     }
 
     

@@ -50,6 +50,7 @@ public class GameTests : IDisposable
     static GameManagerScript Game => GameManagerScript.Instance;
     static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
     static EnemyScript[] Enemies(string name) => All<EnemyScript>().Where(e => e.selfEnemy.name == name).ToArray();
+    static Enemy Template(string name) => Object.FindObjectOfType<GameControllerScript>().AllEnemies.First(e => e.name == name);
 
     void SaveProgress(int levels)
     {
@@ -129,7 +130,7 @@ public class GameTests : IDisposable
     public void SandboxWavesGrow()
     {
         Run("click Play", "click Sandbox", "wait 6.5");
-        Assert.Single(All<EnemyScript>());
+        Assert.Equal(Template("Bug").maxHealth * 1.15f, Assert.Single(All<EnemyScript>()).selfEnemy.maxHealth, 0.001f);
         Assert.Contains("Wave: Wave: 1", Show());
         Run("wait 8");
         Assert.Equal(2, All<EnemyScript>().Length);
@@ -278,6 +279,8 @@ public class GameTests : IDisposable
         Assert.Empty(Enemies("Dragonfly"));
         Assert.Single(Enemies("Potator"));
         Assert.Equal(3, Enemies("Wasp").Length);
+        float power = (float)Math.Pow(1.15, Object.FindObjectOfType<EnemySpawnerScript>().waveNumber);
+        Assert.Equal(Template("Wasp").damage * power, Enemies("Wasp")[0].selfEnemy.damage, 0.001f);
         Enemies("QueenOfSwarm")[0].TakeDamage(1f);
         Assert.Equal(6, All<EnemyScript>().Length);
         Until(() => Enemies("Ghoul").Length == 1, 8f);

@@ -190,6 +190,8 @@ namespace UnityEngine
             Engine.timers.Add(new Engine.Timer { owner = this, method = methodName, due = Time.time + time, rate = repeatRate });
 
         public void CancelInvoke() => Engine.Stop(t => t.owner == this && t.method != null);
+
+        public void CancelInvoke(string methodName) => Engine.Stop(t => t.owner == this && t.method == methodName);
     }
 
     /// <summary>

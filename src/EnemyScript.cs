@@ -546,35 +546,35 @@ public class EnemyScript : MonoBehaviour
         effect.GetComponent<SpriteRenderer>().sprite = selfEnemy.deathEffect;
         effect.transform.position = transform.position + new Vector3(0f, 0.1f);
     }
-    private void SpawnEnemy(int numberOfEnemy, Vector3 vector3)
+    private void SpawnEnemy(int numberOfEnemy, Vector3 offset)
     {
-        GameObject enemy1 = Instantiate(enemyPrefab);
-        enemy1.transform.SetParent(FindObjectOfType<EnemySpawnerScript>().transform, false);
-        enemy1.GetComponent<EnemyScript>().selfEnemy = FindObjectOfType<GameControllerScript>().AllEnemies[numberOfEnemy];
+        GameObject enemy = Instantiate(enemyPrefab);
+        enemy.transform.SetParent(FindObjectOfType<EnemySpawnerScript>().transform, false);
+        enemy.GetComponent<EnemyScript>().selfEnemy = FindObjectOfType<GameControllerScript>().AllEnemies[numberOfEnemy];
         if(FindObjectOfType<EnemySpawnerScript>().currGamemode == 0)
         {
             // Health and damage scale by currDifficult to the power of spawnCount in sandbox, or
             // waveNumber in campaign. For example, 1.1 at wave 3 gives 1.331.
-            enemy1.GetComponent<EnemyScript>().selfEnemy.health = enemy1.GetComponent<EnemyScript>().selfEnemy.maxHealth *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().spawnCount);
-            enemy1.GetComponent<EnemyScript>().selfEnemy.damage *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().spawnCount);
+            enemy.GetComponent<EnemyScript>().selfEnemy.health = enemy.GetComponent<EnemyScript>().selfEnemy.maxHealth *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().spawnCount);
+            enemy.GetComponent<EnemyScript>().selfEnemy.damage *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().spawnCount);
         }
         else
         {
-            enemy1.GetComponent<EnemyScript>().selfEnemy.health = enemy1.GetComponent<EnemyScript>().selfEnemy.maxHealth *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().waveNumber);
-            enemy1.GetComponent<EnemyScript>().selfEnemy.damage *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().waveNumber);
+            enemy.GetComponent<EnemyScript>().selfEnemy.health = enemy.GetComponent<EnemyScript>().selfEnemy.maxHealth *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().waveNumber);
+            enemy.GetComponent<EnemyScript>().selfEnemy.damage *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, FindObjectOfType<EnemySpawnerScript>().waveNumber);
         }
-        enemy1.GetComponent<EnemyScript>().selfEnemy.bounty = 0;
+        enemy.GetComponent<EnemyScript>().selfEnemy.bounty = 0;
         // The Animator layer index equals the enemy type.
-        enemy1.GetComponent<Animator>().SetLayerWeight(enemy1.GetComponent<EnemyScript>().selfEnemy.type, 1f);
-        enemy1.transform.position = transform.position + vector3;
+        enemy.GetComponent<Animator>().SetLayerWeight(enemy.GetComponent<EnemyScript>().selfEnemy.type, 1f);
+        enemy.transform.position = transform.position + offset;
         // The child continues along the path from the parent's current waypoint.
-        enemy1.GetComponent<EnemyScript>().wayIndex = this.wayIndex;
+        enemy.GetComponent<EnemyScript>().wayIndex = this.wayIndex;
         // A zero-damage hit refreshes the child's health bar to the scaled health.
-        enemy1.GetComponent<EnemyScript>().TakeDamage(0f);
+        enemy.GetComponent<EnemyScript>().TakeDamage(0f);
         // These three overlapping halvings give speed ×0.125 for 0.25 s, then ×0.25 until 0.5 s,
         // then ×0.5 until 1 s, then full speed.
-        enemy1.GetComponent<EnemyScript>().StartSlow(0.25f, 0.5f);
-        enemy1.GetComponent<EnemyScript>().StartSlow(0.5f, 0.5f);
-        enemy1.GetComponent<EnemyScript>().StartSlow(1f, 0.5f);
+        enemy.GetComponent<EnemyScript>().StartSlow(0.25f, 0.5f);
+        enemy.GetComponent<EnemyScript>().StartSlow(0.5f, 0.5f);
+        enemy.GetComponent<EnemyScript>().StartSlow(1f, 0.5f);
     }
 }

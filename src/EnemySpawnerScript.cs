@@ -83,8 +83,8 @@ public class EnemySpawnerScript : MonoBehaviour
             enemy.GetComponent<EnemyScript>().selfEnemy.damage *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, enemyCount);
             Transform temp = LMS.wayPoints[0].transform;
             // Spawns one full sprite width left of the first waypoint.
-            Vector3 targetPosiotion = new Vector3(temp.position.x - temp.GetComponent<SpriteRenderer>().bounds.size.x, temp.position.y - temp.GetComponent<SpriteRenderer>().bounds.size.y / 2);
-            enemy.transform.position = targetPosiotion;
+            Vector3 targetPosition = new Vector3(temp.position.x - temp.GetComponent<SpriteRenderer>().bounds.size.x, temp.position.y - temp.GetComponent<SpriteRenderer>().bounds.size.y / 2);
+            enemy.transform.position = targetPosition;
         }
         nextWaveButton.GetComponent<NextWaveButtonScript>().OpenButton();
 
@@ -107,8 +107,8 @@ public class EnemySpawnerScript : MonoBehaviour
             enemy.GetComponent<EnemyScript>().selfEnemy.damage *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, waveNumber);
             enemy.GetComponent<Animator>().SetLayerWeight(enemy.GetComponent<EnemyScript>().selfEnemy.type, 1f);
             Transform temp = LMS.wayPoints[0].transform;
-            Vector3 targetPosiotion = new Vector3(temp.position.x - temp.GetComponent<SpriteRenderer>().bounds.size.x, temp.position.y - temp.GetComponent<SpriteRenderer>().bounds.size.y / 2);
-            enemy.transform.position = targetPosiotion;
+            Vector3 targetPosition = new Vector3(temp.position.x - temp.GetComponent<SpriteRenderer>().bounds.size.x, temp.position.y - temp.GetComponent<SpriteRenderer>().bounds.size.y / 2);
+            enemy.transform.position = targetPosition;
             // The delay follows every enemy, the last one included, so the button opens only after
             // the final wait.
             yield return new WaitForSeconds(float.Parse(campaignWave.Split()[(i + 1) * 2 + 1]) / 10);

@@ -19,13 +19,13 @@ public class ShopScript : MonoBehaviour
     {
         gcs = FindObjectOfType<GameControllerScript>();
 
-        var t = 1;
-        foreach (Tower i in gcs.AllTowers)
+        var numberOfTower = 1;
+        foreach (Tower tower in gcs.AllTowers)
         {
             GameObject item = Instantiate(itemPrefab);
             item.transform.SetParent(itemGrid, false);
-            item.GetComponent<ShopItemScript>().SetStartData(i, selfCell, t);
-            t++;
+            item.GetComponent<ShopItemScript>().SetStartData(tower, selfCell, numberOfTower);
+            numberOfTower++;
         }
     }
 

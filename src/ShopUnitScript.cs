@@ -17,13 +17,13 @@ public class ShopUnitScript : MonoBehaviour
         gcs = FindObjectOfType<GameControllerScript>();
 
         // Items are numbered from 1 in AllUnits order, so item n matches key n and index n-1.
-        var t = 1;
-        foreach (Enemy i in gcs.AllUnits)
+        var numberOfUnit = 1;
+        foreach (Enemy unit in gcs.AllUnits)
         {
             GameObject item = Instantiate(itemPrefab);
             item.transform.SetParent(itemGrid, false);
-            item.GetComponent<ShopItemUnitScript>().SetStartData(i, t);
-            t++;
+            item.GetComponent<ShopItemUnitScript>().SetStartData(unit, numberOfUnit);
+            numberOfUnit++;
         }
     }
 

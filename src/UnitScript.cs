@@ -488,10 +488,10 @@ public class UnitScript : MonoBehaviour
     }
     private void Move()
     {
-        Transform wayPont = wayPoints[wayIndex].transform; //Следующая точка по маршруту для юнита
+        Transform wayPointTransform = wayPoints[wayIndex].transform; //Следующая точка по маршруту для юнита
         // Aims at the sprite's bottom-centre offset (half width right, half height down) rather
         // than the transform pivot, matching where SpawnUnit places units.
-        Vector3 wayPoint = new Vector3(wayPont.position.x + wayPont.GetComponent<SpriteRenderer>().bounds.size.x / 2f, wayPont.position.y-wayPont.GetComponent<SpriteRenderer>().bounds.size.y / 2f); //Координаты следующей точки
+        Vector3 wayPoint = new Vector3(wayPointTransform.position.x + wayPointTransform.GetComponent<SpriteRenderer>().bounds.size.x / 2f, wayPointTransform.position.y-wayPointTransform.GetComponent<SpriteRenderer>().bounds.size.y / 2f); //Координаты следующей точки
         Vector3 direction = wayPoint - transform.position;
 
         transform.Translate(direction.normalized * Time.deltaTime * selfUnit.currSpeed);//двигать юнита в нужном направлении с учетом его скорости
@@ -601,17 +601,17 @@ public class UnitScript : MonoBehaviour
     {
         // Hits are applied only after the scan, so units destroyed by the damage do not disturb
         // the search.
-        List<UnitScript> enemies = new List<UnitScript>();
-        foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Unit"))
+        List<UnitScript> units = new List<UnitScript>();
+        foreach (GameObject unit in GameObject.FindGameObjectsWithTag("Unit"))
         {
-            if (Vector2.Distance(transform.position, enemy.transform.position) <= range)
+            if (Vector2.Distance(transform.position, unit.transform.position) <= range)
             {
-                enemies.Add(enemy.GetComponent<UnitScript>());
+                units.Add(unit.GetComponent<UnitScript>());
             }
         }
-        foreach (UnitScript enemy in enemies)
+        foreach (UnitScript unit in units)
         {
-            enemy.TakeDamage(damage);
+            unit.TakeDamage(damage);
         }
     }
 
@@ -642,7 +642,7 @@ public class UnitScript : MonoBehaviour
     }
 
 
-    private void SpawnUnit(int numberOfEnemy, Vector3 vector3)
+    private void SpawnUnit(int numberOfEnemy, Vector3 offset)
     {
         GameObject unit = Instantiate(unitPrefab);
         unit.GetComponent<UnitScript>().wayPoints.Clear();
@@ -654,7 +654,7 @@ public class UnitScript : MonoBehaviour
         unit.GetComponent<UnitScript>().selfUnit.bounty = 0;
         unit.GetComponent<UnitScript>().selfUnit.price = 0;
         unit.GetComponent<Animator>().SetLayerWeight(unit.GetComponent<UnitScript>().selfUnit.type, 1f);
-        unit.transform.position = transform.position + vector3;
+        unit.transform.position = transform.position + offset;
         // Continues along the parent's route from the parent's current leg.
         unit.GetComponent<UnitScript>().wayIndex = wayIndex;
         unit.GetComponent<UnitScript>().TakeDamage(0f);

@@ -28,10 +28,10 @@ public class UnitSpawnerScript : MonoBehaviour
         unit.GetComponent<Animator>().SetLayerWeight(unit.GetComponent<UnitScript>().selfUnit.type, 1f);
         // Назначение позиции юнита у первой точки маршрута
 
-        Transform wayPont = unit.GetComponent<UnitScript>().wayPoints[0].transform;
+        Transform wayPointTransform = unit.GetComponent<UnitScript>().wayPoints[0].transform;
         // Uses the full sprite width here, while Move aims at half width, so a new unit first
         // steps slightly sideways.
-        Vector3 wayPoint = new Vector3(wayPont.position.x + wayPont.GetComponent<SpriteRenderer>().bounds.size.x, wayPont.position.y - wayPont.GetComponent<SpriteRenderer>().bounds.size.y / 2f);
+        Vector3 wayPoint = new Vector3(wayPointTransform.position.x + wayPointTransform.GetComponent<SpriteRenderer>().bounds.size.x, wayPointTransform.position.y - wayPointTransform.GetComponent<SpriteRenderer>().bounds.size.y / 2f);
 
         unit.transform.position = wayPoint;
         // The multiplier is 1 plus the whole part of the square root of experience/4, computed

@@ -399,7 +399,7 @@ public class EnemyScript : MonoBehaviour
         // Type 6 spawns one enemy of index 2, 3 or 4 (the upper bound of Random.Range is
         // exclusive). This happens on every call, before the health check, and includes
         // zero-damage calls.
-        if (selfEnemy.type == 6)
+        if (selfEnemy.type == (int)enemyType.Rainer)
         {
             SpawnEnemy(UnityEngine.Random.Range(2, 5), new Vector3(0f, 0f));
         }
@@ -423,13 +423,13 @@ public class EnemyScript : MonoBehaviour
             GameManagerScript.Instance.Iron += selfEnemy.bounty;
             switch (selfEnemy.type)
             {
-                case 1:
+                case (int)EnemyType.SUICIDE_DEATH_ENEMY:
                     ShowDeathEffect();
                     // Delays towers within 2 units by 2 s and hits units within 2 units.
                     AOESilents(2f, 2f);
                     Destroy(gameObject);
                     break;
-                case 4:
+                case (int)enemyType.boss:
                     // Splits into one enemy of index 2 and three of index 3, set in a row 0.5
                     // apart.
                     SpawnEnemy(2, new Vector3(0f, 0f));
@@ -479,7 +479,7 @@ public class EnemyScript : MonoBehaviour
     }
     IEnumerator GetScanning(float duration)
     {
-        this.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 100f / 100f);
+        this.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f);
         selfEnemy.currTargeting = true;
         yield return new WaitForSeconds(duration);
         selfEnemy.currTargeting = selfEnemy.targeting;

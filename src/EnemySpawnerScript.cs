@@ -120,7 +120,7 @@ public class EnemySpawnerScript : MonoBehaviour
     {
         if (GameManagerScript.Instance.canSpawn == true)
         {
-            if (currGamemode == 0)
+            if (currGamemode == (int)gamemode.SandBox)
             {
                 nextWaveButton.GetComponent<NextWaveButtonScript>().CloseButton();
                 // The sandbox gap grows by 2 s per wave: 7, 9, 11…
@@ -155,7 +155,7 @@ public class EnemySpawnerScript : MonoBehaviour
     {
         if (FindObjectsOfType<EnemyScript>().Length == 0)
         {
-            FindObjectOfType<GameManagerScript>().EndLevel(1);
+            FindObjectOfType<GameManagerScript>().EndLevel((int)results.win);
         }
     }
     public void StartNewWaveButton()

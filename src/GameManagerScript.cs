@@ -60,8 +60,8 @@ public class GameManagerScript : MonoBehaviour
         // Truncation toward zero means 0.9 s already counts as below 1 and shows "Enemies are
         // coming".
         int time = (int)FindObjectOfType<EnemySpawnerScript>().timeToSpawn;
-        // Sandbox (0) shows spawnCount; campaign shows waveNumber.
-        int currWave = (FindObjectOfType<EnemySpawnerScript>().currGamemode == 0) ? FindObjectOfType<EnemySpawnerScript>().spawnCount : FindObjectOfType<EnemySpawnerScript>().waveNumber;
+        // Sandbox shows spawnCount; campaign shows waveNumber.
+        int currWave = (FindObjectOfType<EnemySpawnerScript>().currGamemode == (int)gamemode.SandBox) ? FindObjectOfType<EnemySpawnerScript>().spawnCount : FindObjectOfType<EnemySpawnerScript>().waveNumber;
         countWave.text = "Wave: " + currWave;
         if (time < 1)
         {
@@ -182,8 +182,7 @@ public class GameManagerScript : MonoBehaviour
         {
             FindObjectOfType<ShopUnitScript>().CloseShop();
         }
-        // Clears eight experience slots, matching the array length of 8.
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < experience.Length; i++)
             experience[i] = 0;
     }
 

@@ -492,7 +492,7 @@ public class TowerScript : MonoBehaviour
     //Uses exponential function (2^n)
     public void Upgrade() {
         //experience deduction
-        selfTower.experience = selfTower.experience - (float)((Mathf.Pow(2,(selfTower.level - 1)) * (100)));
+        selfTower.experience = selfTower.experience - Mathf.Pow(2,(selfTower.level - 1)) * (100);
 
         // Damage compounds at 20% per level: 10 becomes 12 and then 14.4. Range on aura towers
         // also grows, because RangeFromDamage derives range from damage.

@@ -545,7 +545,7 @@ public class UnitScript : MonoBehaviour
         {
             switch (selfUnit.type)
             {
-                case 1: //Если SUICIDE_DEATH_ENEMY
+                case (int)EnemyType.SUICIDE_DEATH_ENEMY:
                     {
                         ShowDeathEffect();
                         // Self-destructing units deal five times their own damage to every enemy
@@ -554,7 +554,7 @@ public class UnitScript : MonoBehaviour
                         Destroy(gameObject);
                         break;
                     }
-                case 4: //Если юнит при смерти порождает других
+                case (int)enemyType.boss: //Если юнит при смерти порождает других
                     {
                         // Type 4 splits into one enemy of index 2 and three of index 3 spread 0.5
                         // apart. Spawned units carry zero bounty and price, so splitting gives no

@@ -24,8 +24,7 @@ public class TowerScript : MonoBehaviour
 
         //Tower is taken from GameController
         selfTower = gcs.AllTowers[(int)selfType];
-        // Resets only the skill timer. currCooldown keeps whatever value the shared entry already
-        // holds.
+        // Resets only the skill timer. currCooldown keeps the catalogue entry's half cooldown.
         selfTower.currSkillCooldown = 0;
 
         if (selfTower.auraTower) {

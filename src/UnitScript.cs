@@ -648,8 +648,8 @@ public class UnitScript : MonoBehaviour
         unit.GetComponent<UnitScript>().wayPoints.Clear();
         unit.GetComponent<UnitScript>().GetWaypoints();
         unit.transform.SetParent(FindObjectOfType<EnemySpawnerScript>().transform, false); //Делает созданный объект дочерним для спавнера врагов
-        // The template from AllEnemies is assigned without copying, so writing zero bounty and
-        // price changes that shared entry as well.
+        // Enemy is a struct, so this copies the AllEnemies entry; zeroing bounty and price changes
+        // only this unit.
         unit.GetComponent<UnitScript>().selfUnit = FindObjectOfType<GameControllerScript>().AllEnemies[numberOfEnemy];
         unit.GetComponent<UnitScript>().selfUnit.bounty = 0;
         unit.GetComponent<UnitScript>().selfUnit.price = 0;

@@ -21,8 +21,8 @@ public class UnitSpawnerScript : MonoBehaviour
     {
         GameObject unit = Instantiate(unitPrefab); // Создать объект Unit
         unit.transform.SetParent(gameObject.transform, false);  // Делает созданный объект Unit дочерним для объекта с текущим скриптом
-        // The shared AllUnits entry is assigned without copying, so the scaling below changes it
-        // for every later spawn of the same type.
+        // Enemy is a struct, so this copies the AllUnits entry; the scaling below changes only this
+        // unit.
         unit.GetComponent<UnitScript>().selfUnit = gcs.AllUnits[numberOfUnit];  // Берет из массива Юнитов нужного и назначает как selfUnit
         unit.GetComponent<UnitScript>().GetWaypoints();
         unit.GetComponent<Animator>().SetLayerWeight(unit.GetComponent<UnitScript>().selfUnit.type, 1f);

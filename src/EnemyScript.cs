@@ -366,8 +366,8 @@ public class EnemyScript : MonoBehaviour
     {
         // Aims half a sprite right and half a sprite down from the waypoint's position. Arrival
         // counts within 0.1 units.
-        Transform temp = wayPoints[wayIndex].transform;
-        Vector3 targetVector = new Vector3(temp.position.x + temp.GetComponent<SpriteRenderer>().bounds.size.x / 2, temp.position.y - temp.GetComponent<SpriteRenderer>().bounds.size.y / 2);
+        Transform wayPoint = wayPoints[wayIndex].transform;
+        Vector3 targetVector = new Vector3(wayPoint.position.x + wayPoint.GetComponent<SpriteRenderer>().bounds.size.x / 2, wayPoint.position.y - wayPoint.GetComponent<SpriteRenderer>().bounds.size.y / 2);
         Vector3 direction = targetVector - transform.position;
         transform.Translate(direction.normalized * Time.deltaTime * selfEnemy.currSpeed);
         if (Vector3.Distance(transform.position, targetVector) < 0.1f)

@@ -81,10 +81,9 @@ public class EnemySpawnerScript : MonoBehaviour
             enemy.GetComponent<Animator>().SetLayerWeight(enemy.GetComponent<EnemyScript>().selfEnemy.type, 1f);
             enemy.GetComponent<EnemyScript>().selfEnemy.health = enemy.GetComponent<EnemyScript>().selfEnemy.maxHealth *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, enemyCount);
             enemy.GetComponent<EnemyScript>().selfEnemy.damage *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, enemyCount);
-            Transform temp = LMS.wayPoints[0].transform;
+            Transform firstWayPoint = LMS.wayPoints[0].transform;
             // Spawns one full sprite width left of the first waypoint.
-            Vector3 targetPosition = new Vector3(temp.position.x - temp.GetComponent<SpriteRenderer>().bounds.size.x, temp.position.y - temp.GetComponent<SpriteRenderer>().bounds.size.y / 2);
-            enemy.transform.position = targetPosition;
+            enemy.transform.position = new Vector3(firstWayPoint.position.x - firstWayPoint.GetComponent<SpriteRenderer>().bounds.size.x, firstWayPoint.position.y - firstWayPoint.GetComponent<SpriteRenderer>().bounds.size.y / 2);
         }
         nextWaveButton.GetComponent<NextWaveButtonScript>().OpenButton();
 
@@ -106,9 +105,8 @@ public class EnemySpawnerScript : MonoBehaviour
             enemy.GetComponent<EnemyScript>().selfEnemy.health = enemy.GetComponent<EnemyScript>().selfEnemy.maxHealth *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, waveNumber);
             enemy.GetComponent<EnemyScript>().selfEnemy.damage *= (float)Math.Pow(FindObjectOfType<GameManagerScript>().currDifficult, waveNumber);
             enemy.GetComponent<Animator>().SetLayerWeight(enemy.GetComponent<EnemyScript>().selfEnemy.type, 1f);
-            Transform temp = LMS.wayPoints[0].transform;
-            Vector3 targetPosition = new Vector3(temp.position.x - temp.GetComponent<SpriteRenderer>().bounds.size.x, temp.position.y - temp.GetComponent<SpriteRenderer>().bounds.size.y / 2);
-            enemy.transform.position = targetPosition;
+            Transform firstWayPoint = LMS.wayPoints[0].transform;
+            enemy.transform.position = new Vector3(firstWayPoint.position.x - firstWayPoint.GetComponent<SpriteRenderer>().bounds.size.x, firstWayPoint.position.y - firstWayPoint.GetComponent<SpriteRenderer>().bounds.size.y / 2);
             // The delay follows every enemy, the last one included, so the button opens only after
             // the final wait.
             yield return new WaitForSeconds(float.Parse(campaignWave.Split()[(i + 1) * 2 + 1]) / 10);

@@ -31,9 +31,7 @@ public class UnitSpawnerScript : MonoBehaviour
         Transform wayPointTransform = unit.GetComponent<UnitScript>().wayPoints[0].transform;
         // Uses the full sprite width here, while Move aims at half width, so a new unit first
         // steps slightly sideways.
-        Vector3 wayPoint = new Vector3(wayPointTransform.position.x + wayPointTransform.GetComponent<SpriteRenderer>().bounds.size.x, wayPointTransform.position.y - wayPointTransform.GetComponent<SpriteRenderer>().bounds.size.y / 2f);
-
-        unit.transform.position = wayPoint;
+        unit.transform.position = new Vector3(wayPointTransform.position.x + wayPointTransform.GetComponent<SpriteRenderer>().bounds.size.x, wayPointTransform.position.y - wayPointTransform.GetComponent<SpriteRenderer>().bounds.size.y / 2f);
         // The multiplier is 1 plus the whole part of the square root of experience/4, computed
         // with integer division. For example, experience 16 gives 16/4 = 4, sqrt 2, so the
         // multiplier is 3; experience 0 to 7 gives a multiplier of 1.

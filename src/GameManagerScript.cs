@@ -211,7 +211,6 @@ public class GameManagerScript : MonoBehaviour
         // Cleanup runs first; currGamemode is not reset by it, so the mode check below still sees
         // the game that just ended.
         ToMenu();
-        FindObjectOfType<EnemySpawnerScript>().CancelInvoke();
         GameObject infoText = Instantiate(infoPrefab);
         infoText.transform.SetParent(GameObject.Find("Canvas").transform, false);
 
